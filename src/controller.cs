@@ -439,7 +439,7 @@ public class Controller : MonoBehaviour {
 	
 	/// <summary>
 	/// Leaderboards are loaded one after another: high score, then total kills, then total score,
-	/// then back to high score with shouldAdd cleared. When shouldAdd is set, this run's kills or
+	/// where the chain ends with shouldAdd cleared. When shouldAdd is set, this run's kills or
 	/// score are added to the player's stored leaderboard value and resubmitted, so the totals
 	/// build up on the server.
 	/// </summary>
@@ -499,8 +499,8 @@ public class Controller : MonoBehaviour {
 				PlayGameServices.submitScore(currentLeaderboardId,totalScore);
 			}
 		}
-		// Moves on to the next board in the chain. The chain stops after total score and the high
-		// score board is reloaded only to refresh ranks, because shouldAdd is false then.
+		// Moves on to the next board in the chain. The chain stops after total score: shouldAdd is
+		// cleared and the high score board is set back as the next chain's first, not loaded.
 		if(currentLeaderboardId.Equals(androidHighScoreKey)){
 			currentLeaderboardId = androidTotalKillsKey;
 			PlayGameServices.loadScoresForLeaderboard (currentLeaderboardId, GPGLeaderboardTimeScope.AllTime, false, false);	
@@ -510,9 +510,6 @@ public class Controller : MonoBehaviour {
 		}else if(currentLeaderboardId.Equals(androidTotalScoreKey)){
 			shouldAdd = false;
 			currentLeaderboardId = androidHighScoreKey;
-			if (!currentLeaderboardId.Equals (string.Empty)) {
-				PlayGameServices.loadScoresForLeaderboard (currentLeaderboardId, GPGLeaderboardTimeScope.AllTime, false, false);
-			}
 		}
 		
 
@@ -581,7 +578,8 @@ public class Controller : MonoBehaviour {
 		if(Application.platform == RuntimePlatform.IPhonePlayer){
 			KTGameCenter.SharedCenter().Authenticate();
 		}else if(Application.platform == RuntimePlatform.Android){
-			
+			if(!isAmazon)
+				PlayGameServices.authenticate();
 		}
 	}	
 	
@@ -823,11 +821,11 @@ public class Controller : MonoBehaviour {
 		}else if(envNumber == 4){
 			switch(missionNumber){
 			case 1: num = 15; break;
-			case 2: num = 8; break;
+			case 2: num = 6; break;
 			case 3: num = 20; break;
 			case 4: num = 30; break;
 			case 5: num = 10; break;
-			case 6: num = 12; break;
+			case 6: num = 10; break;
 			case 7: num = 30 ; break;
 			case 8: num = 3000 ; break;
 			case 9: num = 30; break;
@@ -982,10 +980,10 @@ public class Controller : MonoBehaviour {
 	public float iOSVersion {
 		get {
 			float version = -1;
-			// Only the first character is parsed, so a two-digit major version such as 10 reads as
-			// 1. The result is -1 if no digit can be parsed.
+			// The major version is parsed, up to the first '.'. The result is 0 if it can't be
+			// parsed.
 			string operatingSystem = SystemInfo.operatingSystem.Replace( "iPhone OS ", string.Empty );
-			float.TryParse( operatingSystem.Substring( 0, 1 ), out version );
+			float.TryParse( operatingSystem.Split( '.' )[0], out version );
 			
 			return version;
 		}
@@ -1025,21 +1023,21 @@ public class Controller : MonoBehaviour {
 	}
 	
 	public void SetTotalScore(int score){
-		score += GetTotalScore();
+		int previousScore = GetTotalScore();
+		score += previousScore;
 		SaveValue(totalScoreKey,score);
 		
-		// The bands are narrow, so the achievement fires only when the running total lands inside
-		// one: for example, any total from 100000 to 100500. A single run that jumps past a band
-		// skips that achievement.
-		if(score >= 500000 &&  score <= 500600){
+		// An achievement fires when the running total reaches its threshold from below, so each
+		// is awarded once, by the run that passes it.
+		if(previousScore < 500000 && score >= 500000){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.score500000",true);
 			if(!SharedController().isAmazon)
 				PlayGameServices.unlockAchievement("CgkIp5O439oDEAIQBw",true);
-		}else if(score >= 200000 && score <= 200500){
+		}else if(previousScore < 200000 && score >= 200000){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.score200000",true);
 			if(!SharedController().isAmazon)
 				PlayGameServices.unlockAchievement("CgkIp5O439oDEAIQBQ",true);
-		}else if(score >= 100000 && score <= 100500){
+		}else if(previousScore < 100000 && score >= 100000){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.score100000",true);
 			if(!SharedController().isAmazon)
 				PlayGameServices.unlockAchievement("CgkIp5O439oDEAIQBg",true);
@@ -1051,17 +1049,18 @@ public class Controller : MonoBehaviour {
 	}
 	
 	public void SetTotalKills(int kills){
+		int newKills = kills;
 		kills += GetTotalKills();
-		// Game Center gets only the highest threshold reached. On Android the whole new total is
-		// sent as an increment each call.
+		// Game Center gets only the highest threshold reached. On Android this call's kills are
+		// sent as an increment.
 		if(kills >= 500){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.smash500",true);
 		}else if(kills >= 100){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.smash100",true);
 		}
 		SaveValue(totalKillsKey,kills);
-		IncrementAndroidAchievmentCount("CgkIp5O439oDEAIQAA",kills);
-		IncrementAndroidAchievmentCount("CgkIp5O439oDEAIQAQ",kills);
+		IncrementAndroidAchievmentCount("CgkIp5O439oDEAIQAA",newKills);
+		IncrementAndroidAchievmentCount("CgkIp5O439oDEAIQAQ",newKills);
 	}
 	
 	private void IncrementAndroidAchievmentCount(string key, int kills){
@@ -1199,12 +1198,9 @@ public class Controller : MonoBehaviour {
 		int unixTimeStamp = (int)startTimeStamp.TotalSeconds;
 		int lastTimeStamp = GetValue(lastTimeKey);
 		int diff = unixTimeStamp - lastTimeStamp;
-		// This writes lastTimeKey as a raw int before GetEnergyCount runs. GetValue reads that key
-		// through a different combined key, so GetEnergyCount still sees the old stamp and may
-		// apply the refill itself before this adds it again.
+		// The new stamp is saved before GetEnergyCount runs, so it adds no refill of its own.
 		if(diff > refillTime){
-			PlayerPrefs.SetInt(lastTimeKey,unixTimeStamp);
-			PlayerPrefs.Save();
+			SaveValue(lastTimeKey,unixTimeStamp);
 			int refill = diff/refillTime;
 			int energy = GetEnergyCount()+refill;
 			if(energy > 8){
@@ -1265,6 +1261,11 @@ public class Controller : MonoBehaviour {
 	}
 	
 	private void AddNotification(float time, string message){
+		NotificationServices.CancelAllLocalNotifications();
+		LocalNotification notification = new LocalNotification();
+		notification.fireDate = System.DateTime.Now.AddSeconds(time);
+		notification.alertBody = message;
+		NotificationServices.ScheduleLocalNotification(notification);
 	}
 	#endregion
 	#region Window

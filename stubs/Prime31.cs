@@ -54,8 +54,8 @@ namespace Prime31
 #pragma warning restore CS0067
         static GPGManager instance;
 
-        // The local player, and the error that sign-in fails with while a test sets one.
-        public string playerId = "local-player", authenticationError;
+        // The local player, and the error that sign-in fails with while a test sets one ("": none).
+        public string playerId = "local-player", authenticationError = "";
         public readonly Dictionary<string, long> scores = new Dictionary<string, long>();
         public readonly HashSet<string> unlockedAchievements = new HashSet<string>();
         public readonly Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
@@ -73,7 +73,7 @@ namespace Prime31
         internal void Authenticate()
         {
             Answer(() => {
-                if (authenticationError == null) authenticationSucceededEvent?.Invoke(playerId);
+                if (authenticationError == "") authenticationSucceededEvent?.Invoke(playerId);
                 else authenticationFailedEvent?.Invoke(authenticationError);
             });
         }
