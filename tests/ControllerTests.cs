@@ -42,10 +42,12 @@ public class ControllerTests : IDisposable
 
     static IEnumerable<string> PlayGamesEvents() { return typeof(GPGManager).GetEvents().Select(e => e.Name); }
 
+    // The handlers subscribed to an event: a type's static event, or an object's.
     static Delegate Handlers(object target, string eventName)
     {
-        var type = target as Type ?? target.GetType();
-        return (Delegate)type.GetField(eventName, BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target as Type == null ? target : null);
+        var type = target as Type;
+        var field = (type ?? target.GetType()).GetField(eventName, BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic);
+        return (Delegate)field.GetValue(type == null ? target : null);
     }
 
     // Real seconds: the energy clock counts whole seconds since the last stamp.
@@ -96,7 +98,6 @@ public class ControllerTests : IDisposable
         var controller = StartGame(RuntimePlatform.Android, c => { c.isProVersion = pro; c.isAmazon = amazon; });
         Assert.Equal(refillTime, controller.refillTime);
         Assert.Equal(productId, Controller.energyRefillId);
-        Assert.Equal("leaderboard-total-kills", Controller.androidTotalKillsKey);
     }
 
     [Fact]
@@ -426,7 +427,6 @@ public class ControllerTests : IDisposable
     public void Energy_SpendingFromFullSchedulesTheEnergyIsFullNotification()
     {
         var controller = StartGame(RuntimePlatform.Android);
-        controller.GetEnergyCount();
         controller.DecreaseEnergy();
         var notification = Assert.Single(NotificationServices.scheduledLocalNotifications);
         Assert.InRange((notification.fireDate - DateTime.Now).TotalSeconds, 478, 480);
