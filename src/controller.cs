@@ -1028,16 +1028,18 @@ public class Controller : MonoBehaviour {
 		SaveValue(totalScoreKey,score);
 		
 		// An achievement fires when the running total reaches its threshold from below, so each
-		// is awarded once, by the run that passes it.
+		// is awarded once, by the run that passes it, even when one run passes several.
 		if(previousScore < 500000 && score >= 500000){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.score500000",true);
 			if(!SharedController().isAmazon)
 				PlayGameServices.unlockAchievement("CgkIp5O439oDEAIQBw",true);
-		}else if(previousScore < 200000 && score >= 200000){
+		}
+		if(previousScore < 200000 && score >= 200000){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.score200000",true);
 			if(!SharedController().isAmazon)
 				PlayGameServices.unlockAchievement("CgkIp5O439oDEAIQBQ",true);
-		}else if(previousScore < 100000 && score >= 100000){
+		}
+		if(previousScore < 100000 && score >= 100000){
 			KTGameCenter.SharedCenter().SubmitAchievement(100,"grp.com.shark.simulator.score100000",true);
 			if(!SharedController().isAmazon)
 				PlayGameServices.unlockAchievement("CgkIp5O439oDEAIQBg",true);
@@ -1142,9 +1144,8 @@ public class Controller : MonoBehaviour {
 		}else {
 			int diff = unixTimeStamp - lastTimeStamp;
 			energy = GetValue(energyKey);
-			// Whole intervals are credited, but the timestamp is reset to now. Leftover seconds
-			// are dropped: with refillTime 480 and diff 1000, 2 energy are added and 40 seconds
-			// are lost.
+			// Whole intervals are credited and the leftover seconds are kept: with refillTime 480
+			// and diff 1000, 2 energy are added and the clock stands 40 seconds into the next one.
 			if(diff > refillTime){
 				int refill = diff/refillTime;
 				energy += refill;
@@ -1152,7 +1153,7 @@ public class Controller : MonoBehaviour {
 					energy = 8;
 				}
 				SaveValue(energyKey,energy);
-				SaveValue(lastTimeKey,unixTimeStamp);
+				SaveValue(lastTimeKey,unixTimeStamp - diff%refillTime);
 			}
 		}
 		return energy;
@@ -1198,16 +1199,17 @@ public class Controller : MonoBehaviour {
 		int unixTimeStamp = (int)startTimeStamp.TotalSeconds;
 		int lastTimeStamp = GetValue(lastTimeKey);
 		int diff = unixTimeStamp - lastTimeStamp;
-		// The new stamp is saved before GetEnergyCount runs, so it adds no refill of its own.
+		// The new stamp, keeping the leftover seconds, is saved before GetEnergyCount runs, so it
+		// adds no refill of its own.
 		if(diff > refillTime){
-			SaveValue(lastTimeKey,unixTimeStamp);
+			SaveValue(lastTimeKey,unixTimeStamp - diff%refillTime);
 			int refill = diff/refillTime;
 			int energy = GetEnergyCount()+refill;
 			if(energy > 8){
 				energy = 8;
 			}
 			SaveValue(energyKey,energy);
-			SaveValue(lastTimeKey,unixTimeStamp);
+			SaveValue(lastTimeKey,unixTimeStamp - diff%refillTime);
 		}
 	}
 	

@@ -458,6 +458,9 @@ public class ControllerTests : IDisposable
         controller.SetTotalScore(1000);
         Assert.Empty(center.achievements);
         Assert.Empty(service.unlockedAchievements);
+        controller.SetTotalScore(400000);
+        Assert.Equal(2, center.achievements.Count);
+        Assert.Equal(2, service.unlockedAchievements.Count);
     }
 
     [Fact]
