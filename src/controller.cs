@@ -620,8 +620,7 @@ public class Controller : MonoBehaviour {
 		}
 		// Only the existence of the key matters; the string stored by UnlockLevel is never read.
 		// Levels outside 2..5 look up the empty key.
-		bool value = PlayerPrefs.HasKey(key);
-		return value;
+		return PlayerPrefs.HasKey(key);
 	}
 	
 	public int GetScore(){
@@ -739,18 +738,12 @@ public class Controller : MonoBehaviour {
 		// example, env 2, mission 5 and 3 stars store 10, which gives back 3. Any result other
 		// than 1, 2 or 3 counts as 0 stars.
 		int stars = value-envNumber.GetHashCode()-mission.GetHashCode();
-		// int.GetHashCode returns the int itself, so these comparisons are the same as comparing
-		// against 3, 2, 1 and 0.
-		int three = 3;three = three.GetHashCode();
-		int two = 2 ;two = two.GetHashCode();
-		int one = 1 ;one = one.GetHashCode();
-		int zero = 0 ; zero = zero.GetHashCode() ;
 		int starsNumber = 0;
-		if(stars == three)
+		if(stars == 3)
 			starsNumber = 3;
-		else if(stars == two)
+		else if(stars == 2)
 			starsNumber = 2;
-		else if(stars == one)
+		else if(stars == 1)
 			starsNumber = 1;
 		else
 			starsNumber = 0;
@@ -1238,8 +1231,7 @@ public class Controller : MonoBehaviour {
 		TimeSpan startTimeStamp = System.DateTime.UtcNow.Subtract(new System.DateTime(1970,1,1,0,0,0));
 		int unixTimeStamp = (int)startTimeStamp.TotalSeconds;
 		int lastTimeStamp = GetValue(lastTimeKey);
-		int diff = unixTimeStamp - lastTimeStamp;
-		return diff;
+		return unixTimeStamp - lastTimeStamp;
 	}
 	
 	
