@@ -1202,7 +1202,6 @@ public class Controller : MonoBehaviour {
 				energy = 8;
 			}
 			SaveValue(energyKey,energy);
-			SaveValue(lastTimeKey,unixTimeStamp - diff%refillTime);
 		}
 	}
 	
